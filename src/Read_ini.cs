@@ -26,9 +26,7 @@ namespace 串口调试
             string Lin = null;
             Section = "[" + Section + "]";
             string[] R_ini = File.ReadAllLines(filePath);
-            // The loop stops before the last line, so a section header on the final line is never
-            // matched; reads then return null and writes append a duplicate section.
-            for (int i = 0; i < R_ini.Length - 1; i++)
+            for (int i = 0; i < R_ini.Length; i++)
             {
                 // IndexOf(";") == 0 marks a comment line; any other line, including an empty one,
                 // is checked.
@@ -51,10 +49,9 @@ namespace 串口调试
                                     i = R_ini.Length;
                                 }
                             }
-                            // A line containing ']' anywhere, not only a new header, ends the
-                            // search for the key, so a key line whose value holds ']' also stops
-                            // the scan.
-                            if (i == R_ini.Length || R_ini[i].Contains("]")) i = R_ini.Length;
+                            // Only a line that starts with '[', a new header, ends the search for
+                            // the key.
+                            if (i == R_ini.Length || R_ini[i].StartsWith("[")) i = R_ini.Length;
                         }
                         i = R_ini.Length;
                     }
@@ -65,8 +62,8 @@ namespace 串口调试
                 List<string> Wini = new List<string>();
                 Wini.AddRange(R_ini);
                 // Se is a 1-based line number: for a 3-line file the new header lands at index 4,
-                // and Se = 4 points just past it, where the new key is inserted.
-                if (Se == 0) { Se = R_ini.Length + 1; Wini.Add(""); Wini.Add(Section); }//不存在段段，则添加段
+                // and Se = 5 points just past it, where the new key is added.
+                if (Se == 0) { Se = R_ini.Length + 2; Wini.Add(""); Wini.Add(Section); }//不存在段段，则添加段
                 // Ke = Se turns the 1-based header number into the 0-based index right after the
                 // header, so the new key becomes the first line of the section.
                 if (Ke == 0) { Ke = Se; if (Wini.Count <= Ke) Wini.Add(Key + "=" + Value); else Wini.Insert(Ke, Key + "=" + Value); }//不存该键，则添加键并赋值

@@ -19,7 +19,7 @@ public class Read_iniTests : IDisposable
     [Fact]
     public void Read_ini_String_returns_the_untrimmed_value_or_the_default()
     {
-        string f = Ini(";x=0", "[A]", ";k=0", "k = 1", "[B]", "k=2");
+        string f = Ini(";x=0", "[A]", ";k=0", "t=AT[1]", "k = 1", "[B]", "k=2");
         Assert.Equal(" 1", Read_ini.Read_ini_String(f, "A", "k", "D"));
         Assert.Equal("2", Read_ini.Read_ini_String(f, "B", "k", "D"));
         Assert.Equal("D", Read_ini.Read_ini_String(f, "A", "x", "D"));
@@ -33,6 +33,18 @@ public class Read_iniTests : IDisposable
         Read_ini.Write_ini_String(f, "A", "x", "5");
         Read_ini.Write_ini_String(f, "B", "z", "3");
         Assert.Equal(new[] { "[A]", "x=5", "[B]", "z=3", "y=2" }, File.ReadAllLines(f));
+    }
+
+    [Theory]
+    [InlineData("[A]|x=1|y=2", "B", "k", "[A]|x=1|y=2||[B]|k=v")]
+    [InlineData("[A]|x=1|[B]", "B", "k", "[A]|x=1|[B]|k=v")]
+    [InlineData("[Send]|Text=AT[1]|Hex=01 02", "Send", "Hex", "[Send]|Text=AT[1]|Hex=v")]
+    public void Write_ini_String_finds_the_section_and_key_it_reads_back(string before, string section, string key, string after)
+    {
+        string f = Ini(before.Split('|'));
+        Read_ini.Write_ini_String(f, section, key, "v");
+        Assert.Equal(after.Split('|'), File.ReadAllLines(f));
+        Assert.Equal("v", Read_ini.Read_ini_String(f, section, key, "D"));
     }
 
     [Fact]
