@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using 串口调试;
 
-// The library's example: every public call of Read_ini once, on the INI file named by the argument.
+// The library's example: each public call of Read_ini, on the INI file named by the argument.
 string path = args[0];
 if (!File.Exists(path)) File.WriteAllText(path, "");
 
