@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 namespace 串口调试
 {
     /// <summary>
@@ -249,9 +250,9 @@ namespace 串口调试
         {
             if (dat != null)
             {
-                // Line breaks become the two-character escapes so a multi-line value fits in one
-                // INI line; R_str reverses this, though a literal "\n" in the original text is
-                // also turned into a line break on reading.
+                // A backslash becomes "\\" and line breaks the two-character escapes, so a
+                // multi-line value fits in one INI line and R_str gives back the original text.
+                dat = dat.Replace("\\", "\\\\");
                 dat = dat.Replace("\n", "\\n");
                 dat = dat.Replace("\r", "\\r");
             }
@@ -261,8 +262,8 @@ namespace 串口调试
         {
             if (dat != null)
             {
-                dat = dat.Replace("\\n", "\n");
-                dat = dat.Replace("\\r", "\r");
+                // One pass from the left, so an escaped backslash before n or r stays a backslash.
+                dat = Regex.Replace(dat, @"\\([\\nr])", m => m.Groups[1].Value == "n" ? "\n" : m.Groups[1].Value == "r" ? "\r" : "\\");
             }
             return dat;
         }
