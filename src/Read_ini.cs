@@ -155,11 +155,11 @@ namespace 串口调试
                         {
                             if ((rdat[x].Trim().Length > 0) && rdat[x].Trim().Contains("="))
                             {
-                                string x8 = rdat[x].Trim();
-                                int x1 = x8.IndexOf("=");
-                                if (x8.Substring(0, x1).Trim() == Key)
+                                string line = rdat[x].Trim();
+                                int eqIndex = line.IndexOf("=");
+                                if (line.Substring(0, eqIndex).Trim() == Key)
                                 {
-                                    rValue = x8.Substring((x1 + 1)).Trim();
+                                    rValue = line.Substring(eqIndex + 1).Trim();
                                     // Pushing x past the end exits both loops, so the first
                                     // matching key in the first matching section wins.
                                     x = rdat.Length + 5;
@@ -205,9 +205,9 @@ namespace 串口调试
                             {
                                 if (wdat[x].Trim().Contains("="))
                                 {
-                                    string x8 = wdat[x].Trim();
-                                    x8 = x8.Substring(0, x8.IndexOf("=")).Trim();
-                                    if (x8 == Key)
+                                    string lineKey = wdat[x].Trim();
+                                    lineKey = lineKey.Substring(0, lineKey.IndexOf("=")).Trim();
+                                    if (lineKey == Key)
                                     {
                                         if (Value == Key + "=") { wdat.RemoveAt(x); x = wdat.Count + 5; }
                                         else { wdat[x] = Value; x = wdat.Count + 5; }
