@@ -77,7 +77,7 @@ namespace 串口调试
                 // Se equals Ke only when no key was found inside the section, so this strips
                 // "Key=" from the matched line and returns the raw text after the first '='; the
                 // value is not trimmed.
-                if (Lin != null && Se > 0 && Ke > 0 && Se != Ke) { int xx = Lin.IndexOf("="); Lin = Lin.Substring(xx + 1); }
+                if (Lin != null && Se > 0 && Ke > 0 && Se != Ke) { Lin = Lin.Substring(Lin.IndexOf("=") + 1); }
             }
             return Lin;
         }
@@ -104,7 +104,7 @@ namespace 串口调试
         /// <param name="Value">写入值</param>
         public static void Write_ini_String(string filePath, string Section, string Key, string Value)
         {
-            string Lin = Read_Line(true, filePath, Section, Key, Value);
+            Read_Line(true, filePath, Section, Key, Value);
         }
         /// <summary>
         /// 读取文件文本。
