@@ -213,7 +213,7 @@ namespace 串口调试
                                         else { wdat[x] = Value; x = wdat.Count + 5; }
                                     }
                                 }
-                                else if ((wdat[x].Trim()[0] == '['))
+                                else if (wdat[x].Trim()[0] == '[')
                                 {
                                     // A key that is not found is inserted just before the next
                                     // section header, so it ends up at the end of its own section.
